@@ -11,12 +11,12 @@ namespace envira_com_wrapper
 
         public void CreateZipFile(AppName application, TimeSelection timeSelecton, int iTimeValue, out string zipFileName)
         {
-            zipFileName = environmentInfoObject.CreateZipFile((EnviraCL.AppName)application, (EnviraCL.TimeSelection)timeSelecton, iTimeValue);
+            zipFileName = environmentInfoObject.CreateZipFile(ToEnviraCL(application), (EnviraCL.EnvironmentInfo.TimeSelection)timeSelecton, iTimeValue);
         }
 
         public void CreateZipFile(AppName application, TimeSelection timeSelecton, int iTimeValue, string additionalSearchFloderPath, out string zipFileName)
         {
-            zipFileName = environmentInfoObject.CreateZipFile((EnviraCL.AppName)application, (EnviraCL.TimeSelection)timeSelecton, iTimeValue, additionalSearchFloderPath);
+            zipFileName = environmentInfoObject.CreateZipFile(ToEnviraCL(application), (EnviraCL.EnvironmentInfo.TimeSelection)timeSelecton, iTimeValue, additionalSearchFloderPath);
         }
 
         public void GetPhoneInformation(string zipFileName, out string phoneInformation)
@@ -39,7 +39,7 @@ namespace envira_com_wrapper
 
         public void DeleteLogFiles(AppName application, out string[] listOfDeletedFiles)
         {
-            System.Collections.ArrayList arrayList = environmentInfoObject.DeleteLogFiles((EnviraCL.AppName)application);
+            System.Collections.ArrayList arrayList = environmentInfoObject.DeleteLogFiles(ToEnviraCL(application));
             string[] arrayOfStrings = new string[arrayList.Count];
             int counter = 0;
             foreach (string str in arrayList)
@@ -48,6 +48,16 @@ namespace envira_com_wrapper
                 counter++;
             }
             listOfDeletedFiles = arrayOfStrings;
+        }
+
+        /// <summary>
+        /// Converts the application to EnviraCL's application of the same name (the numbers differ)
+        /// </summary>
+        /// <param name="application">Name of the application</param>
+        /// <returns>EnviraCL's application; ArgumentException when EnviraCL has no such name</returns>
+        private static EnviraCL.EnvironmentInfo.AppName ToEnviraCL(AppName application)
+        {
+            return (EnviraCL.EnvironmentInfo.AppName)System.Enum.Parse(typeof(EnviraCL.EnvironmentInfo.AppName), application.ToString());
         }
     }
 }
