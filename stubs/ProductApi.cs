@@ -41,10 +41,17 @@ namespace Nokia.ProductApi.Product
 
 	class PhoneProduct : IProduct4
 	{
-		private static readonly Connection connection = new Connection();
-		public CommunicationService Communication { get { return new CommunicationService { Connection = connection }; } }
-		public ProductInformationService ProductInformation { get { return new ProductInformationService(connection); } }
-		public HardwareTestService HardwareTest { get { return new HardwareTestService { SimStatus = new SimStatus(connection) }; } }
+		internal PhoneProduct()
+		{
+			Connection connection = new Connection();
+			Communication = new CommunicationService { Connection = connection };
+			ProductInformation = new ProductInformationService(connection);
+			HardwareTest = new HardwareTestService { SimStatus = new SimStatus(connection) };
+		}
+
+		public CommunicationService Communication { get; private set; }
+		public ProductInformationService ProductInformation { get; private set; }
+		public HardwareTestService HardwareTest { get; private set; }
 	}
 }
 
