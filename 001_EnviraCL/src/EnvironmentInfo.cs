@@ -405,7 +405,7 @@ namespace EnviraCL
 								{
 									if (i > 3000)
 									{
-										if (a > i - 3000)
+										if (a >= i - 3000)
 										{
 											strLogData += rgFiles[a];
 											strLogData += "\r\n";
@@ -452,7 +452,7 @@ namespace EnviraCL
 								{
 									if (i > 3000)
 									{
-										if (a > i - 3000)
+										if (a >= i - 3000)
 										{
 											strLogData += rgFiles[a];
 											strLogData += "\r\n";
