@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.IO.Compression;
 
 namespace Envira.Tests
 {
@@ -18,6 +19,7 @@ namespace Envira.Tests
 			Environment.SetEnvironmentVariable("SystemDrive", "/");
 			Environment.SetEnvironmentVariable("WMI_REPOSITORY", Wmi);
 			Directory.CreateDirectory(Wmi);
+			WriteFile(Path.Combine(ProgramFiles, "Nokia", "TssProductApiA", "ta_main.dll"), "", DateTime.Now);
 		}
 
 		// Installs a product: its envira.xml with these lists (inner XML of the files element); returns its folder.
@@ -27,6 +29,15 @@ namespace Envira.Tests
 			Directory.CreateDirectory(folder);
 			File.WriteAllText(Path.Combine(folder, "envira.xml"), "<?xml version=\"1.0\"?><files>" + lists + "</files>");
 			return folder;
+		}
+
+		public static string ZipText(string zip, string item)
+		{
+			using (ZipArchive archive = ZipFile.OpenRead(zip))
+			using (StreamReader reader = new StreamReader(archive.GetEntry(item).Open()))
+			{
+				return reader.ReadToEnd();
+			}
 		}
 
 		public static string WriteFile(string path, string text, DateTime changed)
