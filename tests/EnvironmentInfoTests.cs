@@ -48,12 +48,13 @@ namespace Envira.Tests
 			}
 			Assert.Equal(new[] { TestMachine.ProgramFiles + "\\Nokia\\Envira\\Phoenix\\logs\\a.log", "" }, environmentInfo.convertBasePath(".\\logs\\a.log", p, "Phoenix"));
 			Assert.Equal(new[] { p.strUserApplicationData + "\\Nokia\\logs\\", ".log" }, environmentInfo.convertBasePath("%APPDATA%\\Nokia\\logs\\\".log\"", p, "NSU"));
+			Assert.Equal(new[] { "C:\\Logs\\", ".log" }, environmentInfo.convertBasePath("C:\\Logs\\\".log\"", p, "NSU"));
 		}
 
 		[Fact]
 		public void ReadConfigurationXmlReadsOneListOfAnInstalledProduct()
 		{
-			TestMachine.Install("PDT", "<FilesToDelete/><FilesNoTimeLimit/><FilesTimeLimit/>"
+			TestMachine.Install("PDT", "<FilesNoTimeLimit/><FilesTimeLimit/>"
 				+ "<FileVersions><Folder>.\\bin</Folder><Folder>%TEMP%\\pdt\\\".dll\"</Folder></FileVersions>");
 			WinPath p = new WinPath();
 			EnvironmentInfo environmentInfo = new EnvironmentInfo();
@@ -61,7 +62,8 @@ namespace Envira.Tests
 			string[,] versions = environmentInfo.readConfigurationXML("PDT", "files/FileVersions", p);
 
 			Assert.Equal(new[,] { { TestMachine.ProgramFiles + "\\Nokia\\Envira\\PDT\\bin", "" }, { p.strTempFolder + "\\pdt\\", ".dll" } }, versions);
-			Assert.Null(environmentInfo.readConfigurationXML("NFTA", "files/FileVersions", p));
+			Assert.Empty(environmentInfo.readConfigurationXML("PDT", "files/FilesToDelete", p));
+			Assert.Empty(environmentInfo.readConfigurationXML("NFTA", "files/FileVersions", p));
 		}
 	}
 }

@@ -1632,7 +1632,7 @@ namespace EnviraCL
 
 			catch (Exception)
 			{
-				return null;
+				return new String[0, 2];
 			}
 		}
 
@@ -1673,6 +1673,11 @@ namespace EnviraCL
 	
 			char myChar2 = '%';
 			String[] pathArray = path.Split(myChar2);
+			if (pathArray.Length < 3) //no %VARIABLE%: a full path
+			{
+				pathAndNode[0] = path;
+				return pathAndNode;
+			}
 
 			if (pathArray[1].Equals("COMMONPROGRAMFILES"))
             {
