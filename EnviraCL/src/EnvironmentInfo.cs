@@ -203,10 +203,7 @@ namespace EnviraCL
 		/// <see cref="AppName">See the AppName public enum</see>
 		public ArrayList DeleteLogFiles(AppName application)
 		{
-			ArrayList arrFilesToBeDeleted = new ArrayList();
-			
-			arrFilesToBeDeleted = GetLogFilenamesToDelete(application);
-			return arrFilesToBeDeleted;
+			return GetLogFilenamesToDelete(application);
 
 		}
 		/// <summary>
@@ -284,9 +281,7 @@ namespace EnviraCL
 		public string CreateZipFile(AppName application, TimeSelection Timetype, int iTimeValue, string AdditionalSearchFolderPath)
 		{
 			AddAllFilesWithExtension(AdditionalSearchFolderPath, "*");
-			string strLocation = "";
-			strLocation = CreateZipFile(application, Timetype, iTimeValue);
-			return strLocation;
+			return CreateZipFile(application, Timetype, iTimeValue);
 		}
 		/// <summary>
 		/// function for creating .zip file in which is the log information about environment
@@ -925,7 +920,7 @@ namespace EnviraCL
 				//Collect total physical memory
 				MemoryStatus stat = new MemoryStatus();
 				GlobalMemoryStatus(out stat);
-				long availPhys = (long)((ulong)stat.TotalPhysical / (1024 * 1024));
+				long availPhys = stat.TotalPhysical / (1024 * 1024);
 
 				strInfo += "Physical Memory: Available " + cpuCounter.NextValue().ToString() + " MB / Total " + availPhys.ToString()
 					+ " MB \r\n";
@@ -1644,18 +1639,13 @@ namespace EnviraCL
 
 			if (path.Contains("\""))
 			{
-				char myChar = '"';
-				pathAndNode[1] = path.Split(myChar)[1];
+				pathAndNode[1] = path.Split('"')[1];
 				path = path.Remove(path.LastIndexOf('"'));
 				path = path.Remove(path.LastIndexOf('"'));
 			}	
 		
 			if (path[0].Equals('.')) //relative to the product's configuration folder
 			{
-				String[] bslashes2slashes= new String[2];
-				bslashes2slashes[0] = "";
-				bslashes2slashes[1] = "";
-
 				String strDefaultPath = "";
 				for (int c = 0; c < productPaths.GetLength(0); c++)
 				{
@@ -1666,13 +1656,12 @@ namespace EnviraCL
 					}
 				}
 				strDefaultPath = strDefaultPath.Remove(strDefaultPath.LastIndexOf('\\'), strDefaultPath.Length-strDefaultPath.LastIndexOf('\\'));
-				bslashes2slashes = convertBasePath(strDefaultPath, p, product);
-				pathAndNode[0] = bslashes2slashes[0] + path.Remove(0, 1);
+				String[] defaultPathAndNode = convertBasePath(strDefaultPath, p, product);
+				pathAndNode[0] = defaultPathAndNode[0] + path.Remove(0, 1);
 				return pathAndNode;
 			}
 	
-			char myChar2 = '%';
-			String[] pathArray = path.Split(myChar2);
+			String[] pathArray = path.Split('%');
 			if (pathArray.Length < 3) //no %VARIABLE%: a full path
 			{
 				pathAndNode[0] = path;
