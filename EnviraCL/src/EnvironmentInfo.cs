@@ -381,7 +381,7 @@ namespace EnviraCL
 							if (fi.Length > 1000000)
 							{
 
-								ArrayList rgFiles = new ArrayList();
+								ArrayList rgLines = new ArrayList();
 								long i = 0;
 								string strLogData = "...Log cutted by Envira (" + strLogFile + ").\r\n";
 
@@ -390,7 +390,7 @@ namespace EnviraCL
 
 								while (sr.Peek() >= 0)
 								{
-									rgFiles.Add(sr.ReadLine());
+									rgLines.Add(sr.ReadLine());
 									i++;
 								}
 								sr.Close();
@@ -402,13 +402,13 @@ namespace EnviraCL
 									{
 										if (a >= i - 3000)
 										{
-											strLogData += rgFiles[a];
+											strLogData += rgLines[a];
 											strLogData += "\r\n";
 										}
 									}
 									else
 									{
-										strLogData += rgFiles[a];
+										strLogData += rgLines[a];
 										strLogData += "\r\n";
 									}
 								}
@@ -428,7 +428,7 @@ namespace EnviraCL
 							if (fi2.Length > 1000000)
 							{
 
-								ArrayList rgFiles = new ArrayList();
+								ArrayList rgLines = new ArrayList();
 								long i = 0;
 								string strLogData = "...Log cutted by Envira (" + strLogFile + ").\r\n";
 
@@ -437,7 +437,7 @@ namespace EnviraCL
 
 								while (sr.Peek() >= 0)
 								{
-									rgFiles.Add(sr.ReadLine());
+									rgLines.Add(sr.ReadLine());
 									i++;
 								}
 								sr.Close();
@@ -449,13 +449,13 @@ namespace EnviraCL
 									{
 										if (a >= i - 3000)
 										{
-											strLogData += rgFiles[a];
+											strLogData += rgLines[a];
 											strLogData += "\r\n";
 										}
 									}
 									else
 									{
-										strLogData += rgFiles[a];
+										strLogData += rgLines[a];
 										strLogData += "\r\n";
 									}
 								}
@@ -489,7 +489,7 @@ namespace EnviraCL
 						if (now.AddHours(-HoursBack) < fileLastMod)
 						{
 
-							ArrayList rgFiles = new ArrayList();
+							ArrayList rgLines = new ArrayList();
 							long i = 0;
 							string strLogData = "(adl3 log from " + strFilepath + ")\r\n";
 
@@ -498,7 +498,7 @@ namespace EnviraCL
 
 							while (sr.Peek() >= 0)
 							{
-								rgFiles.Add(sr.ReadLine());
+								rgLines.Add(sr.ReadLine());
 								i++;
 							}
 							sr.Close();
@@ -515,13 +515,13 @@ namespace EnviraCL
 								{
 									if (a > i - 3000)
 									{
-										strLogData += rgFiles[a];
+										strLogData += rgLines[a];
 										strLogData += "\r\n";
 									}
 								}
 								else
 								{
-									strLogData += rgFiles[a];
+									strLogData += rgLines[a];
 									strLogData += "\r\n";
 								}
 
@@ -533,7 +533,7 @@ namespace EnviraCL
 					{
 						if (DateTime.Now.AddMinutes(-MinutesBack) < fileLastMod)
 						{
-							ArrayList rgFiles = new ArrayList();
+							ArrayList rgLines = new ArrayList();
 							long i = 0;
 							string strLogData = "(adl3 log from " + strFilepath + ")\r\n";
 
@@ -542,7 +542,7 @@ namespace EnviraCL
 
 							while (sr.Peek() >= 0)
 							{
-								rgFiles.Add(sr.ReadLine());
+								rgLines.Add(sr.ReadLine());
 								i++;
 							}
 							sr.Close();
@@ -559,13 +559,13 @@ namespace EnviraCL
 								{
 									if (a > i - 3000)
 									{
-										strLogData += rgFiles[a];
+										strLogData += rgLines[a];
 										strLogData += "\r\n";
 									}
 								}
 								else
 								{
-									strLogData += rgFiles[a];
+									strLogData += rgLines[a];
 									strLogData += "\r\n";
 								}
 
@@ -915,18 +915,18 @@ namespace EnviraCL
 			try
 			{
 				
-				PerformanceCounter cpuCounter = new PerformanceCounter("Memory", "Available MBytes");
+				PerformanceCounter availableMemoryCounter = new PerformanceCounter("Memory", "Available MBytes");
 				
 				//Collect total physical memory
 				MemoryStatus stat = new MemoryStatus();
 				GlobalMemoryStatus(out stat);
-				long availPhys = stat.TotalPhysical / (1024 * 1024);
+				long totalPhys = stat.TotalPhysical / (1024 * 1024);
 
-				strInfo += "Physical Memory: Available " + cpuCounter.NextValue().ToString() + " MB / Total " + availPhys.ToString()
+				strInfo += "Physical Memory: Available " + availableMemoryCounter.NextValue().ToString() + " MB / Total " + totalPhys.ToString()
 					+ " MB \r\n";
 
-				N2("PhysMemoryFree",cpuCounter.NextValue().ToString()+" MB");
-				N2("PhysMemoryTotal", availPhys.ToString() + " MB");
+				N2("PhysMemoryFree",availableMemoryCounter.NextValue().ToString()+" MB");
+				N2("PhysMemoryTotal", totalPhys.ToString() + " MB");
 			}
 			catch { }
 
@@ -1081,10 +1081,10 @@ namespace EnviraCL
 		private static string WMI_search(string search, string[] arrInfo)
 		{
 			string strInfo1 = "";
-			ManagementObjectSearcher wdc = new ManagementObjectSearcher(search);
+			ManagementObjectSearcher searcher = new ManagementObjectSearcher(search);
 			int i = arrInfo.Length;
 			
-			foreach (ManagementObject mo in wdc.Get())
+			foreach (ManagementObject mo in searcher.Get())
 			{
 				for (int a = 0; a < i; a++)
 				{
@@ -1107,10 +1107,10 @@ namespace EnviraCL
 		private static string WMI_search(string search, string[] arrInfo, string xml2node)
 		{
 			string strInfo1 = "";
-			ManagementObjectSearcher wdc = new ManagementObjectSearcher(search);
+			ManagementObjectSearcher searcher = new ManagementObjectSearcher(search);
 			int i = arrInfo.Length;
 
-			foreach (ManagementObject mo in wdc.Get())
+			foreach (ManagementObject mo in searcher.Get())
 			{
 				N2("Item", "test");
 				for (int a = 0; a < i; a++)
@@ -1143,16 +1143,16 @@ namespace EnviraCL
 		//Check what processes are running in computer
 		private static string GetRunningProcesses()
 		{
-			long ytes;  
+			long kiloBytes;  
 			Process[] processes = Process.GetProcesses();
 			string st = "";
 			for (int i = 0; i < processes.Length; i++)
 			{
 				N2("Process", "name");
-				ytes = processes[i].PagedMemorySize64 / 1000;
-				st = st + processes[i].ProcessName + ", " + ytes + " k\r\n";
+				kiloBytes = processes[i].PagedMemorySize64 / 1000;
+				st = st + processes[i].ProcessName + ", " + kiloBytes + " k\r\n";
 				N3("Name", processes[i].ProcessName);
-				N3("MemUsage", ytes.ToString() + " k");
+				N3("MemUsage", kiloBytes.ToString() + " k");
 			}
 			return st;
 		}
@@ -1294,9 +1294,9 @@ namespace EnviraCL
 		private static void WriteDllVersions()
 		{
 			string strAll = "";
-			foreach (string versi in arrDllVersions)
+			foreach (string version in arrDllVersions)
 			{
-				strAll = strAll + versi;
+				strAll = strAll + version;
 				strAll = strAll + "\r\n";
 			}
 			ZipString(zipFileName, "FileList_Versions.txt", strAll);
