@@ -5,7 +5,7 @@ using envira_com_wrapper;
 namespace Example
 {
     /// <summary>
-    /// Does the COM client's part (as NSU or Phoenix would): creates EnviraClCOM and calls the jobs.
+    /// Does the COM client's part (as NSU or Phoenix would): creates EnviraClCOM and calls its methods.
     /// Usage: Example.exe AppName (Hours|Minutes) value [additional folder] | Example.exe AppName delete
     /// </summary>
     class Program

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Envira.Tests
 {
-	// The jobs as a COM client calls them: EnviraClCOM, then the IEnvironmentInfoCOM it hands out.
+	// What a COM client calls: EnviraClCOM, then the IEnvironmentInfoCOM it hands out.
 	public class EnviraClComTests
 	{
 		private static IEnvironmentInfoCOM EnvironmentInfo()

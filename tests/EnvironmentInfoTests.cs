@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Envira.Tests
 {
-	// The jobs that the COM wrapper does not offer, through EnviraCL.EnvironmentInfo.
+	// What the COM wrapper does not offer, through EnviraCL.EnvironmentInfo.
 	public class EnvironmentInfoTests
 	{
 		[Fact]
